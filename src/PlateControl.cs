@@ -42,6 +42,7 @@ public class PlateControl : MonoBehaviour
         // enemy meshes. Child 1 also carries the boss animator.
         enemyMesh = transform.GetChild(2).transform;
         enemyBigAnim = enemyMesh.GetChild(1).GetComponent<Animator>();
+        Initialize();
         
         if(isTest)
         {
@@ -78,6 +79,7 @@ public class PlateControl : MonoBehaviour
         }
         else
         {
+            GameManager.Instance.bossDefeated++;
             // A boss chest is type 2 if the player already rides the sword, otherwise type 1.
             if(playerMovement.GetRidingSword() == false)
             {

@@ -45,6 +45,9 @@ public class PlayerMovement : MonoBehaviour
 
         // The raw axis is -1, 0 or 1, so the cast loses nothing.
         moveDir = (int)Input.GetAxisRaw("Horizontal");
+        // The on-screen buttons steer as the axis does.
+        if(leftKeyPressed) moveDir = -1;
+        if(rightKeyPressed) moveDir = 1;
 
         // Only movement further outward is blocked at ±2. The step that crosses the edge can still
         // carry the player slightly past it.
