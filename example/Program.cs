@@ -85,7 +85,8 @@ public static class Program
         var plates = Object.FindObjectsOfType<PlateControl>().Where(c => c.transform.position.z > p.z - 1 && c.transform.position.z < p.z + 20).OrderBy(c => c.transform.position.z);
         string screen = $"x {p.x:0.00} z {p.z:0.00} | {player.scoreText.text} | health {player.healthText.text} | {(player.popText.gameObject.activeSelf ? player.popText.text : "")}"
             + " | gates " + string.Join(" / ", gates.Select(g => g.gateText.text.Replace("\n", "")))
-            + " | plates " + string.Join(" ", plates.Select(c => $"{(c.isBoss ? "BOSS" : "")}({c.transform.position.x:0.0},{c.transform.position.z:0.0}):{c.healthText.text}"));
+            + " | plates " + string.Join(" ", plates.Select(c => $"{(c.isBoss ? "BOSS" : "")}({c.transform.position.x:0.0},{c.transform.position.z:0.0}):{c.healthText.text}"))
+            + string.Concat(Object.FindObjectsOfType<ChestControl>().Where(c => c.transform.position.z > p.z - 1).Select(c => $" CHEST({c.transform.position.x:0.0},{c.transform.position.z:0.0})"));
         GameObject[] panels = { player.upgradePanel, game.gameOverPanel, game.gameWinPanel };
         for (int i = 0; i < 3; i++)
         {

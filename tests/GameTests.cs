@@ -170,6 +170,7 @@ public class GameTests
         PlateControl plate = plates[0], strong = plates[1], weak = plates[2];
         plate.isTest = strong.isTest = true;
         Frames(0.05f);
+        Assert.All(plates, p => Assert.Equal(1.1, Math.Abs(p.transform.localPosition.x), 3));
         Place(plate, 0, -50);
         Arrow(plate, 1529.05f);
         Assert.Equal("0", plate.healthText.text);
