@@ -271,7 +271,8 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (MonoBehaviour behaviour in Behaviours())
+            // As in Unity, deactivating an object stops its coroutines.
+            foreach (MonoBehaviour behaviour in objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
             {
                 foreach (var coroutine in behaviour.coroutines.ToList())
                 {
