@@ -49,12 +49,14 @@ public class FlySwordParentControl : MonoBehaviour
     private Transform FindTarget()
     {
         Transform nearest = null;
+        float nearestDistance = 0;
         foreach(PlateControl plate in FindObjectsOfType<PlateControl>())
         {
             float distance = Vector3.Distance(transform.position, plate.transform.position);
-            if(distance <= detectDistance && (nearest == null || distance < Vector3.Distance(transform.position, nearest.position)))
+            if(distance <= detectDistance && (nearest == null || distance < nearestDistance))
             {
                 nearest = plate.transform;
+                nearestDistance = distance;
             }
         }
         return nearest;

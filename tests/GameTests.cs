@@ -43,6 +43,17 @@ public class GameTests
         Frames(0.25f);
     }
 
+    /// <summary>The player stands at z -50; the first plate, with isTest's health of 1530, stands ahead.</summary>
+    private PlateControl StandingBeforeTestPlate(float playerX, float plateX, float plateZ)
+    {
+        plates[0].isTest = true;
+        Frames(0.05f);
+        movement.speed = 0;
+        Place(player, playerX, -50);
+        Place(plates[0], plateX, plateZ);
+        return plates[0];
+    }
+
     private ProjectileControl[] Volley()
     {
         Object.FindObjectOfType<PlayerAnimControl>().Shoot();
@@ -110,12 +121,7 @@ public class GameTests
     [Fact]
     public void A_volley_fans_out_hits_a_plate_and_vanishes_after_its_duration()
     {
-        PlateControl plate = plates[0];
-        plate.isTest = true;
-        Frames(0.05f);
-        movement.speed = 0;
-        Place(player, 0, -50);
-        Place(plate, 0, -44);
+        PlateControl plate = StandingBeforeTestPlate(0, 0, -44);
         ProjectileControl[] arrows = Volley();
         Assert.Equal(7, arrows.Length);
         Assert.Single(arrows, a => a.transform.forward.x == 0);
@@ -139,12 +145,7 @@ public class GameTests
     [Fact]
     public void A_sword_waits_its_cooldown_hits_a_plate_in_range_and_comes_back()
     {
-        PlateControl plate = plates[0];
-        plate.isTest = true;
-        Frames(0.05f);
-        movement.speed = 0;
-        Place(player, -1, -50);
-        Place(plate, 1.1f, -47);
+        PlateControl plate = StandingBeforeTestPlate(-1, 1.1f, -47);
         FlySwordParentControl.AddSwordProperties(0.1f, -0.9f, 0);
         Assert.Equal(3.3f, FlySwordParentControl.damage, 3);
         Assert.Equal(0.7f, FlySwordParentControl.cooldown, 3);
