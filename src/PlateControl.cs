@@ -40,7 +40,7 @@ public class PlateControl : MonoBehaviour
         originalScale = transform.localScale;
         // Relies on the hierarchy: child 2 is the mesh root, and its children 0 and 1 are the two
         // enemy meshes. Child 1 also carries the boss animator.
-        enemyMesh = transform.GetChild(2).transform;
+        enemyMesh = transform.GetChild(2);
         enemyBigAnim = enemyMesh.GetChild(1).GetComponent<Animator>();
         Initialize();
         

@@ -45,7 +45,7 @@ public class PlayerInteraction : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        shootPos = transform.GetChild(2).transform;
+        shootPos = transform.GetChild(2);
     }
 
     // Update is called once per frame
@@ -68,7 +68,7 @@ public class PlayerInteraction : MonoBehaviour
         healthText.text = health.ToString();
 
         // The score is the distance run past z = 12, truncated. For example, z 132.7 gives 120.
-        score = (int)(this.transform.position.z - 12);
+        score = (int)(transform.position.z - 12);
         scoreText.text = "分数:"+ score;
     }
 
