@@ -32,7 +32,6 @@ public class FrameDisplay : MonoBehaviour
         description.text=award.description;
         int star=award.star;
         if(award.name=="potion"){
-        iconImage.sprite=award.icon;
         // The cast truncates the power before multiplying by 10, so a multiplier of 1.5 with 3
         // stages cleared gives 3.375, then 3, then a heal of 30.
         int heal= (int) Mathf.Pow(GameManager.healthMultiplier,GameManager.Instance.gateCleared)*10;
