@@ -237,7 +237,7 @@ public class GateControl : MonoBehaviour
                 gateText.color = new Color32(0, 150, 255, 255);
                 break;
             case GateType.swordCount:
-                gateText.text = "御剑数量" + "\n" + "+" + ((int)(amount)).ToString();
+                gateText.text = "御剑数量" + "\n" + "+" + ((int)amount).ToString();
                 gateText.color = new Color32(0, 150, 255, 255);
                 break;
             case GateType.swordDamage:

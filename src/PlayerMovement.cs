@@ -116,7 +116,7 @@ public class PlayerMovement : MonoBehaviour
 
             // Maps the euler z from 0..360 into -180..180 before lerping, so a tilt crossing 0
             // does not spin the long way. For example, 350 becomes -10.
-            float zRotation = Mathf.Lerp(playerMesh.rotation.eulerAngles.z > 180 ? playerMesh.rotation.eulerAngles.z - 360 : playerMesh.rotation.eulerAngles.z, 0 + rotationAmount, Time.deltaTime*20);
+            float zRotation = Mathf.Lerp(playerMesh.rotation.eulerAngles.z > 180 ? playerMesh.rotation.eulerAngles.z - 360 : playerMesh.rotation.eulerAngles.z, rotationAmount, Time.deltaTime*20);
             playerMesh.rotation = Quaternion.Euler(0,0, zRotation);
 
             if(playerMesh.rotation.eulerAngles.z > 180)
