@@ -158,8 +158,8 @@ public class GateControl : MonoBehaviour
                     amount = 0.1f;
                 }
                 break;
-            // The amount here is a sword count, not a fraction. Activate generates one sword for 1
-            // and two for any other value.
+            // The amount here is a sword count, not a fraction. Activate generates that many
+            // swords.
             case GateType.swordCount:
                 if (Random.Range(0, rarityChance) == 0)
                 {
@@ -291,8 +291,10 @@ public class GateControl : MonoBehaviour
                 }
                 else
                 {
-                    FindObjectOfType<SwordsManager>().GenerateSword();
-                    FindObjectOfType<SwordsManager>().GenerateSword();
+                    for(int i = 0; i < (int)amount; i++)
+                    {
+                        FindObjectOfType<SwordsManager>().GenerateSword();
+                    }
                 }                
                 break;
             case GateType.swordDamage:

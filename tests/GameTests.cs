@@ -116,6 +116,18 @@ public class GameTests
         Frames(0.5f);
         Assert.Equal(1, GameManager.Instance.gateCleared);
         Assert.Equal(10 + (int)gate.amount, player.health);
+
+        GateControl swords;
+        do
+        {
+            GameManager.Instance.Restart();
+            Frames(0.05f);
+            swords = Object.FindObjectsOfType<GateControl>().FirstOrDefault(g => g.firstGate && g.gateText.text.StartsWith("御剑数量"));
+        } while (swords == null);
+        Assert.Contains(swords.amount, new[] { 3f, 6f });
+        Place(Object.FindObjectOfType<PlayerInteraction>(), swords.transform.position.x, swords.transform.position.z - 0.1f);
+        Frames(0.5f);
+        Assert.Equal((int)swords.amount, FlySwordParentControl.index);
     }
 
     [Fact]
