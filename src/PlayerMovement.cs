@@ -98,6 +98,8 @@ public class PlayerMovement : MonoBehaviour
         if(isRidingSword)
         {
             float _input = Input.GetAxisRaw("Horizontal");
+            if(leftKeyPressed) _input = -1;
+            if(rightKeyPressed) _input = 1;
 
             float rotationAmount;
 

@@ -301,6 +301,10 @@ public class GameTests
         Host.SetAxis("Horizontal", -1);
         Frames(0.1f);
         Assert.Equal(12, mesh.rotation.eulerAngles.z, 2);
+        Host.SetAxis("Horizontal", 0);
+        movement.PressRightKey();
+        Frames(0.1f);
+        Assert.Equal(348, mesh.rotation.eulerAngles.z, 2);
     }
 
     [Fact]
