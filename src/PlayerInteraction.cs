@@ -36,6 +36,7 @@ public class PlayerInteraction : MonoBehaviour
     public PlateControl bossControl;
 
     public int score = 0;
+    private int bossScore = -1;
     void Awake()
     {
         objectPooler = FindObjectOfType<ObjectPooler>();
@@ -52,10 +53,11 @@ public class PlayerInteraction : MonoBehaviour
     void Update()
     {
         UpdateUI();
-        // The test is true at score 0 and on every frame the score stays on a multiple of 120, so
-        // Initialize runs again on each such frame.
-        if(score % 120 == 0)
+        // The boss renews once at score 0 and once at each later multiple of 120, though the score
+        // stays there for several frames.
+        if(score % 120 == 0 && score != bossScore)
         {
+            bossScore = score;
             bossControl.Initialize();
         }
     }
